@@ -109,6 +109,18 @@ namespace renvofen.micaps3
             RadPUPPanel.TopLevel = false;
             RadPUPPanel.Parent = viewArea;
             RadSearchPanel.Visible = false;           
+            item2.Text = "雷达资料检索";
+            item2.Click += new System.EventHandler(menuItem2_Click);
+            item3.Text = "雷达站设置";
+            item3.Click += new System.EventHandler(menuItem3_Click);
+            item1.Text = "雷达PUP";
+            item1.DropDownItems.AddRange(new ToolStripItem[] { item2, item3 });
+            ms.Items.Add(item1);
+            wpToolStripButton.Text = "雷达资料检索";
+            wpToolStripButton.Click += new System.EventHandler(ButtonClicked);
+            ts.Items.AddRange(new ToolStripItem[] { toolStripSeparator, wpToolStripButton });
+            userAddedTool.AddRange(new object[] { toolStripSeparator, wpToolStripButton });
+            banDingClick();
         }
         private void banDingClick()
         {
@@ -563,10 +575,10 @@ namespace renvofen.micaps3
             {
                 return (returnStr);
             }
-            // A match needs the second token to equal "DIAMOND" in any case and the third to be
+            // A match needs the first token to equal "DIAMOND" in any case and the second to be
             // exactly "83". A match only opens the browsing panel; the method returns "no" on
             // every path.
-            if (tt.Length > 2 && (tt[1].Trim().ToUpper() == "DIAMOND") && (tt[2].Trim() == "83"))
+            if ((tt[0].Trim().ToUpper() == "DIAMOND") && (tt[1].Trim() == "83"))
             {
                 // The panel is rebuilt when it was never created here or has been disposed, before
                 // it is positioned and filled.
