@@ -37,7 +37,7 @@ namespace renvofen.micaps3
         {
             List<string> lines = new List<string>(File.ReadAllLines(path, Encoding.Default));
             int sectionEnd;
-            int index = Find(lines.ToArray(), section, key, out sectionEnd);
+            int index = Find(lines, section, key, out sectionEnd);
             if (index >= 0)
                 lines[index] = key + "=" + value;
             else if (sectionEnd >= 0)
@@ -51,11 +51,11 @@ namespace renvofen.micaps3
         /// The line of the key in the section, or -1; sectionEnd is the line after the section's last
         /// line that is not blank, or -1 when there is no such section.
         /// </summary>
-        static int Find(string[] lines, string section, string key, out int sectionEnd)
+        static int Find(IList<string> lines, string section, string key, out int sectionEnd)
         {
             string current = null;
             sectionEnd = -1;
-            for (int i = 0; i < lines.Length; i++)
+            for (int i = 0; i < lines.Count; i++)
             {
                 string line = lines[i].Trim();
                 if (line.StartsWith("[") && line.EndsWith("]"))

@@ -24,7 +24,8 @@ public class ModuleTests
         host.Show();
         module.createdMessages += delegate (string type, object param) { sent.Add(type + " " + Path.GetFileName((string)param)); };
         foreach (string file in new[] { "北京/20100815.120000.00.19.230", "北京/20100815.130000.00.19.230", "北京/20100815.130000.00.27.230",
-            "天津/20100815.110000.00.19.230", "石家庄/20100815.100000.00.19.230", "石家庄/20100815.140000.00.27.230" })
+            "天津/20100815.110000.00.19.230", "天津/20100815.110000.00.27.230", "石家庄/20100815.100000.00.19.230",
+            "石家庄/20100815.140000.00.27.230" })
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(data, file)));
             File.WriteAllText(Path.Combine(data, file), "");
