@@ -107,7 +107,8 @@ namespace renvofen.micaps3
             string product = ((LinkLabel)sender).Text.Substring(((LinkLabel)sender).Text.Length - 2);
             listView1.Items.Clear();
             arrFile.Clear();
-            List<string> files = ProductFiles(radStation, product);
+            string data = Path.Combine(AppDomain.CurrentDomain.SetupInformation.ApplicationBase, iniFile.ReadString("数据目录", "数据目录", ""));
+            List<string> files = ProductFiles(Path.Combine(data, radStation), product);
             foreach (string file in files)
             {
                 string[] part = Path.GetFileName(file).Split('.');
@@ -120,18 +121,16 @@ namespace renvofen.micaps3
             for (int i = 0; i < neighbourButtons.Length; i++)
                 if (!issingle && neighbourButtons[i].Visible && neighbourChecks[i].Checked)
                 {
-                    files = ProductFiles(neighbourButtons[i].Text, product);
+                    files = ProductFiles(Path.Combine(data, neighbourButtons[i].Text), product);
                     if (files.Count > 0)
                         arrFile.Add(files[0]);
                 }
             pupFleName = arrFile.Count > 0 ? (string)arrFile[0] : "";
         }
 
-        /// <summary>The station's files of the product, named date.time.elevation.product.resolution, newest first.</summary>
-        static List<string> ProductFiles(string station, string product)
+        /// <summary>The files of the product in a station's folder, named date.time.elevation.product.resolution, newest first.</summary>
+        static List<string> ProductFiles(string folder, string product)
         {
-            string folder = Path.Combine(Path.Combine(AppDomain.CurrentDomain.SetupInformation.ApplicationBase,
-                iniFile.ReadString("数据目录", "数据目录", "")), station);
             List<string> files = new List<string>();
             if (Directory.Exists(folder))
                 foreach (string file in Directory.GetFiles(folder))
