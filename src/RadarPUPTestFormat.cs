@@ -581,7 +581,8 @@ namespace renvofen.micaps3
             if ((tt[0].Trim().ToUpper() == "DIAMOND") && (tt[1].Trim() == "83"))
             {
                 // The panel is rebuilt when it was never created here or has been disposed, before
-                // it is positioned and filled.
+                // it is positioned and filled. Only a rebuilt panel needs its link labels bound.
+                bool rebuilt = RadPUPPanel == null || RadPUPPanel.IsDisposed;
                 if (RadPUPPanel == null)
                     RadPUPPanel = new RadPUPTestDisplay();
 
@@ -594,7 +595,8 @@ namespace renvofen.micaps3
                 RadPUPPanel.Location = new Point(0, 0);
                 RadPUPPanel.Visible = true;
                 RadPUPPanelInitationSet();
-                banDingClick();
+                if (rebuilt)
+                    banDingClick();
                 RadPUPPanel.BringToFront();
                 GlobalRes.currentToolBarRegisterModualName = "RENVOFEN_MICAPS3_PUPRADAR";
             }

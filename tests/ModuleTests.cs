@@ -79,6 +79,14 @@ public class ModuleTests
         Assert.Equal("no", module.TestFormatByHeader("diamond 83 雷达PUP产品"));
         Assert.True(RadarPupTestFormat.RadPUPPanel.Visible);
         Assert.Equal("no", module.TestFormatByHeader("diamond 4 地面填图"));
+
+        // The matched header binds no second handler to the panel it shows.
+        TextWriter log = GlobalRes.micapsLog;
+        StringWriter clicks = new StringWriter();
+        GlobalRes.micapsLog = clicks;
+        Raise(RadarPupTestFormat.RadPUPPanel.linkLabel1, "OnClick");
+        GlobalRes.micapsLog = log;
+        Assert.Single(clicks.ToString().Split('\n'), line => line.StartsWith("LOG_RADAR-PUP_文件数"));
     }
 
     [Fact]
