@@ -366,8 +366,7 @@ namespace renvofen.micaps3
         public void ButtonClicked(object sender, System.EventArgs e)
         {
             testFormIsDisposed();
-            // The parent is set again on every click, because testFormIsDisposed may have just
-            // made a new panel with no parent.
+            // The parent is set again on every click, as testFormIsDisposed does for a new panel.
             RadPUPPanel.TopLevel = false;
             RadPUPPanel.Parent = viewA;          
             RadPUPPanel.Visible = !RadPUPPanel.Visible;
@@ -401,6 +400,8 @@ namespace renvofen.micaps3
             if (RadPUPPanel.IsDisposed)
             {
                 RadPUPPanel = new RadPUPTestDisplay();
+                RadPUPPanel.TopLevel = false;
+                RadPUPPanel.Parent = viewA;
                 RadPUPPanel.Location = new Point(0, 0);
                 RadPUPPanel.Visible = false;
                 RadPUPPanel.BringToFront();

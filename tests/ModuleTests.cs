@@ -105,6 +105,10 @@ public class ModuleTests
         host.Height += 40;
         Assert.Equal(host.viewArea.Height - panel.Height - 24, panel.Top);
 
+        panel.Dispose();
+        MenuItem(0).PerformClick();
+        Assert.Same(host.viewArea, RadarPupTestFormat.RadPUPPanel.Parent);
+
         bool settingsOpen = RadarPupTestFormat.RadSearchPanel.Visible;
         MenuItem(1).PerformClick();
         Assert.Equal(!settingsOpen, RadarPupTestFormat.RadSearchPanel.Visible);
