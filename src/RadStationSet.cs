@@ -29,6 +29,15 @@ namespace renvofen.micaps3
             button1.Text = "保存";
             button1.Dock = DockStyle.Bottom;
             button1.Click += new EventHandler(button1_Click);
+            // The close box only hides the panel, so 雷达站设置 can show it again.
+            FormClosing += delegate (object sender, FormClosingEventArgs e)
+            {
+                if (e.CloseReason == CloseReason.UserClosing)
+                {
+                    e.Cancel = true;
+                    Visible = false;
+                }
+            };
             Controls.Add(checkedListBox1);
             Controls.Add(comboBox1);
             Controls.Add(button1);

@@ -197,7 +197,9 @@ public class ModuleTests
     public void StationSettingsAreSavedForTheRetrievalPanel()
     {
         Settings("北京", 2, "天津", "石家庄");
+        OpenSettings().Close();
         RadStationSet settings = OpenSettings();
+        Assert.False(settings.IsDisposed);
         Assert.Equal("北京", settings.comboBox1.Text);
         Assert.Equal(new object[] { "天津", "石家庄" }, settings.checkedListBox1.CheckedItems.Cast<object>());
 
