@@ -321,6 +321,7 @@ namespace renvofen.micaps3
                     RadPUPPanel.comboBox1.Items.Add(tagS);
 
             }
+            FileIN.Close();
             // Stations already shown as the preferred or a visible neighbour button are removed,
             // so the combo box lists only the other stations. Removing a name that is not in the
             // list leaves it unchanged.
@@ -502,11 +503,11 @@ namespace renvofen.micaps3
                         // swap back to 0x002A, which is 42.
                         headLen = (Int16)(((headLen & 0xff) << 8) + ((headLen & 0xff00) >> 8));
                         headVerNum = br.ReadInt16();
-                        headVerNum = (Int16)(((headLen & 0xff) << 8) + ((headLen & 0xff00) >> 8));
+                        headVerNum = (Int16)(((headVerNum & 0xff) << 8) + ((headVerNum & 0xff00) >> 8));
                         YMD = br.ReadInt32();
-                        YMD = (Int32)(((YMD & 0xff) << 24) + ((YMD & 0xff) << 8) + ((YMD & 0xff0000) >> 8) + ((YMD & 0xff000000) >> 24));
+                        YMD = (Int32)(((YMD & 0xff) << 24) + ((YMD & 0xff00) << 8) + ((YMD & 0xff0000) >> 8) + ((YMD & 0xff000000) >> 24));
                         DayCount = br.ReadInt32();
-                        DayCount = (Int32)(((DayCount & 0xff) << 24) + ((DayCount & 0xff) << 8) + ((DayCount & 0xff0000) >> 8) + ((DayCount & 0xff000000) >> 24));
+                        DayCount = (Int32)(((DayCount & 0xff) << 24) + ((DayCount & 0xff00) << 8) + ((DayCount & 0xff0000) >> 8) + ((DayCount & 0xff000000) >> 24));
 
                         // 判断文件是不是雷达数据文件
                         t = DateTime.Now - new DateTime(1970, 1, 1);
