@@ -565,22 +565,20 @@ namespace renvofen.micaps3
 
         public override string TestFormatByHeader(string header)
         {
-            string returnStr = "no";
-            string[] tt = GlobalRes.ToStringArray(header);
-            if (tt.Length < 2)
+            string[] tokens = GlobalRes.ToStringArray(header);
+            if (tokens.Length < 2)
             {
-                returnStr = "no";
-                return (returnStr);
+                return "no";
             }
             // A first token of "0" rejects the header at once.
-            if (tt[0] == "0")
+            if (tokens[0] == "0")
             {
-                return (returnStr);
+                return "no";
             }
             // A match needs the first token to equal "DIAMOND" in any case and the second to be
             // exactly "83". A match only opens the browsing panel; the method returns "no" on
             // every path.
-            if ((tt[0].Trim().ToUpper() == "DIAMOND") && (tt[1].Trim() == "83"))
+            if ((tokens[0].Trim().ToUpper() == "DIAMOND") && (tokens[1].Trim() == "83"))
             {
                 // The panel is rebuilt when it was never created here or has been disposed, before
                 // it is positioned and filled. Only a rebuilt panel needs its link labels bound.
@@ -602,7 +600,7 @@ namespace renvofen.micaps3
                 RadPUPPanel.BringToFront();
                 GlobalRes.currentToolBarRegisterModualName = "RENVOFEN_MICAPS3_PUPRADAR";
             }
-            return (returnStr);
+            return "no";
         }
         string IUserMessageHandler.RegisteredName
         {
