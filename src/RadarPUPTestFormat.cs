@@ -232,12 +232,12 @@ namespace renvofen.micaps3
             RadPUPPanel.button19.Visible = false;
             RadPUPPanel.button21.Visible = false;
             RadPUPPanel.button20.Visible = false;
-            int l = 0;
+            int neighbourCount = 0;
             // Only counts 1 to 8 show neighbour buttons, in order from button14. A count of 0, a
             // missing key, or any value above 8 leaves all eight hidden, because the switch has no
             // default.
-            l = RadPUPTestDisplay.iniFile.ReadInt("被选临近雷达数", "被选数", 0);
-            switch (l)
+            neighbourCount = RadPUPTestDisplay.iniFile.ReadInt("被选临近雷达数", "被选数", 0);
+            switch (neighbourCount)
             {
 
                 case 1:
@@ -308,17 +308,17 @@ namespace renvofen.micaps3
             // Encoding.Default is the system ANSI code page, so the station list must be saved in
             // that encoding for the names to match the ini values.
             StreamReader FileIN = new StreamReader(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "\\modual\\radarpup\\radStation.txt", Encoding.Default);
-            string tagS = "";
+            string line = "";
             // The first line is read and discarded before the loop, so the file's first line never
             // becomes a station.
-            tagS = FileIN.ReadLine();
+            line = FileIN.ReadLine();
             while (FileIN.Peek() != -1)
             {
 
-                tagS = FileIN.ReadLine();
+                line = FileIN.ReadLine();
                 // Blank lines are skipped so the combo box gets no empty entries.
-                if (tagS != "" && tagS != null)
-                    RadPUPPanel.comboBox1.Items.Add(tagS);
+                if (line != "" && line != null)
+                    RadPUPPanel.comboBox1.Items.Add(line);
 
             }
             FileIN.Close();
