@@ -460,23 +460,22 @@ namespace renvofen.micaps3
         /// <returns>"yes"or"no"</returns>
         public  override string TestFormatByFileName(string filename)
         {
-            string returnString;
-            string[] fileN;
+            string name;
+            string[] nameParts;
             // Names of two characters or fewer are rejected before any parsing or file access.
             if (filename.Length > 2)
             {
                 // 通过文件名判断*****************************************************
-                 returnString = filename;
 
                 //分解文件名取得文件的名称
-                returnString = returnString.Substring(returnString.LastIndexOf('\\') + 1, returnString.Length - returnString.LastIndexOf('\\') - 1);
+                name = filename.Substring(filename.LastIndexOf('\\') + 1, filename.Length - filename.LastIndexOf('\\') - 1);
                 
                 //返回数据的文件名
-                fileN = returnString.Split(new char[] { '.' });
+                nameParts = name.Split(new char[] { '.' });
                 // A name passes without opening the file only if it splits on '.' into at least
                 // five parts, part 1 has 6 characters, part 3 has 2 characters and part 2 contains
                 // a '0'. For example, "a.abcdef.10.ab.x" passes.
-                if (fileN.Length > 4 && fileN[1].Length == 6 && fileN[3].Length == 2 && fileN[2].IndexOf('0') != -1)
+                if (nameParts.Length > 4 && nameParts[1].Length == 6 && nameParts[3].Length == 2 && nameParts[2].IndexOf('0') != -1)
                 {
                     if (GlobalRes.micapsLog != null)
                         GlobalRes.micapsLog.WriteLine("LOG_88_雷达PUP产品格式检查_1");
